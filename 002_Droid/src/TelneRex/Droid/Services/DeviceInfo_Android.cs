@@ -1,0 +1,13 @@
+using TelneRex.Services;
+
+namespace TelneRex.Droid.Services
+{
+    public class DeviceInfo_Android : IDeviceInfo
+    {
+        public int GetAndroidSdkVersion()
+        {
+            // The enum value is the numeric API level, for example 33 on Android 13.
+            return (int)Android.OS.Build.VERSION.SdkInt;
+        }
+    }
+}
