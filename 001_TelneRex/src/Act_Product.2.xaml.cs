@@ -4,6 +4,15 @@ namespace TelneRex
 {
     public partial class Act_Product : ContentPage
     {
+        Grid G_1, G_2;
+        Label L_Title1, L_Title2, L_ValQ, L_OrderQ, L_PickSU, L_PickedQ, L_Location, L_Q;
+        Label L_Prodname, L_Maincategory, L_Brand, L_Prodcode, L_Barcode, L_Speccode;
+        Frame F_PickSU, F_Shape;
+        Entry E_Box, E_BoxBulk, E_Bulk;
+        Button B_OKThan;
+        ActivityIndicator activityIndicator;
+        Image I_Img;
+
         /// <summary>
         /// Builds the page in code; named fields must exist before handlers run.
         /// </summary>

@@ -2,7 +2,9 @@ using System;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+#if LEGACY
 using TelneRex.Service;
+#endif
 using MySqlConnector;
 
 namespace TelneRex
@@ -15,6 +17,7 @@ namespace TelneRex
         /// </summary>
         public static Login_User_Info Login_User_Info { get; private set; }
 
+#if LEGACY
         public App()
         {
             // Turns on the experimental Shapes feature; this has to happen before
@@ -48,6 +51,7 @@ namespace TelneRex
         protected override void OnResume()
         {
         }
+#endif
 
         /// <summary>
         /// Connects with the given settings and loads the BA_useraccess row whose IDX matches

@@ -9,21 +9,27 @@ using Xamarin.Forms.Xaml;
 using static Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page;
 
 using Xamarin.CommunityToolkit.Extensions;
+#if LEGACY
 using Xamarin.CommunityToolkit.Helpers;
 using Xamarin.CommunityToolkit.Models;
+#endif
 using Xamarin.Essentials;
 using MySqlConnector;
 
 namespace TelneRex
 {
+#if LEGACY
     [XamlCompilation(XamlCompilationOptions.Compile)]
+#endif
     public partial class List_Orders : ContentPage
     {
+#if LEGACY
         List<MO_InspectRouting> temporary_List;
 
         private int clicked = 0;
 
         private int HDnum = 0;
+#endif
 
         private Label L_Head;
         private Label L_WH;
@@ -34,6 +40,7 @@ namespace TelneRex
         private RefreshView Ref_View;
         private CollectionView CV_OrderList;
 
+#if LEGACY
         public List_Orders()
         {
             InitializeComponent();
@@ -42,6 +49,7 @@ namespace TelneRex
             NavigationPage.SetHasNavigationBar(this, false); // 안드로이드 네비게이션 바 여부 비활성
             On<Xamarin.Forms.PlatformConfiguration.iOS>().SetUseSafeArea(true); // Safe Area 설정 (iOS 노치 등 회피)
         }
+#endif
 
         /// <summary>
         /// 화면 구성
@@ -203,7 +211,7 @@ namespace TelneRex
             {
                 EmptyView = "해당 데이터가 없습니다.",
                 SelectionMode = SelectionMode.Single,
-                ItemTemplate = new DataTemplate(CreateOrderItemView)
+                ItemTemplate = new DataTemplate(LoadDataTemplate)
             };
             CV_OrderList.SelectionChanged += CV_OrderList_SelectionChanged;
             Grid.SetRow(CV_OrderList, 1);
@@ -246,6 +254,7 @@ namespace TelneRex
             return value is GridLength length ? length : new GridLength(Convert.ToDouble(value));
         }
 
+#if LEGACY
         /// <summary>
         /// 보기 시 이벤트 처리
         /// </summary>
@@ -448,5 +457,6 @@ namespace TelneRex
                 Navigation.RemovePage(this);
             }
         }
+#endif
     }
 }

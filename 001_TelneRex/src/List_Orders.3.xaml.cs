@@ -8,7 +8,9 @@ using Xamarin.Forms.Xaml;
 
 namespace TelneRex
 {
+#if LEGACY
     [XamlCompilation(XamlCompilationOptions.Compile)]
+#endif
     public partial class List_Orders : ContentPage
     {
         /// <summary>

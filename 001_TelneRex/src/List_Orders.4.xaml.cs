@@ -62,10 +62,8 @@ namespace TelneRex {
                 // TitleHeight takes priority over the app-wide one.
                 if (!Resources.TryGetValue ("TitleHeight", out titleHeight))
                     global::Xamarin.Forms.Application.Current.Resources.TryGetValue ("TitleHeight", out titleHeight);
-                // The cast needs the resource to be a GridLength. If neither dictionary has the
-                // key, titleHeight is null and unboxing it throws. A plain number stored under the
-                // key throws InvalidCastException.
-                row.Height = (global::Xamarin.Forms.GridLength)titleHeight;
+                // The resource is a plain number (x:Double), which becomes an absolute height.
+                row.Height = new global::Xamarin.Forms.GridLength(System.Convert.ToDouble(titleHeight));
                 ((global::Xamarin.Forms.DefinitionCollection<global::Xamarin.Forms.RowDefinition>)List.GetValue (global::Xamarin.Forms.Grid.RowDefinitionsProperty)).Add (row);
             }
             // The binding path suffixes do not follow column order. Column 0 shows Str9, column 1

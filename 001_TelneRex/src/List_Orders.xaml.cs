@@ -190,6 +190,7 @@ namespace TelneRex
             return value;
         }
         
+#if LEGACY
         private async void CV_OrderList_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             if (CV_OrderList.SelectedItem is Model_Common selectedOrder && !isNavigating)
@@ -202,6 +203,7 @@ namespace TelneRex
                 isNavigating = false;
             }
         }
+#endif
         
         private async void LV_Sorting_Clicked(object sender, EventArgs e)
         {

@@ -2,21 +2,37 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.Linq;
+#if LEGACY
 using TelneRex.Service;
 using TelneRex.Model;
 using TelneRex.ViewModel;
 using TelneRex.NewPage;
+#endif
 
 using Xamarin.Essentials;
 using MySqlConnector;
 
 namespace TelneRex
 {
+#if LEGACY
     [XamlCompilation(XamlCompilationOptions.Compile)]
+#endif
     public partial class PPList_Orders : ContentPage
     {
+        Grid G_1;
+        RowDefinition GR_4, GR_5, GR_6, GR_7;
+        Label L_Head, L_Ordernum, L_Warehouse, L_Adate, L_Name2, L_Etc1, L_Addr2;
+        Button B_1, B_2, B_Info, B_Print, B_Scan, B_Check;
+        Image I_1, I_2, I_Info, I_print;
+        Frame F_1, F_2, F_3, F_4;
+        Entry E_Search;
+        ActivityIndicator activityIndicator;
+        CollectionView CV_OrderList;
+
+#if LEGACY
         // 필요 클래스 초기화
         GlobalData Ser = new GlobalData();
+#endif
 
 
         /// <summary>
@@ -240,7 +256,7 @@ namespace TelneRex
 
             // 품목 목록
             var listGrid = new Grid { Padding = new Thickness(0, 5, 0, 0) };
-            listGrid.RowDefinitions.Add(new RowDefinition { Height = (GridLength)GetResource("InputHeight") });
+            listGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength((double)GetResource("InputHeight")) });
             listGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
             foreach (double width in new[] { 1, 1.5, 0.5, 0.5, 0.5, 1, 0.5, 0.5, 0.5, 0.5 })
             {
@@ -265,7 +281,8 @@ namespace TelneRex
             {
                 EmptyView = "데이터 없음",
                 SelectionMode = SelectionMode.Single,
-                ItemSizingStrategy = ItemSizingStrategy.MeasureAllItems
+                ItemSizingStrategy = ItemSizingStrategy.MeasureAllItems,
+                ItemTemplate = new DataTemplate(LoadDataTemplate)
             };
             AddToGrid(listGrid, CV_OrderList, 1, 0, 1, 10);
 
@@ -281,6 +298,25 @@ namespace TelneRex
             pageLayout.Children.Add(bodyLayout);
 
             Content = pageLayout;
+        }
+
+        /// <summary>
+        /// One item row: a label under each of the ten sorting buttons, bound to the column that
+        /// button sorts by.
+        /// </summary>
+        static object LoadDataTemplate()
+        {
+            var row = new Grid();
+            string[] paths = { "Str17", "Str15", "Str4", "Str5", "Str16", "Str22", "Str14", "Str20", "Str24", "Str12" };
+            double[] widths = { 1, 1.5, 0.5, 0.5, 0.5, 1, 0.5, 0.5, 0.5, 0.5 };
+            for (int i = 0; i < paths.Length; i++)
+            {
+                row.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(widths[i], GridUnitType.Star) });
+                var label = new Label { FontSize = Device.GetNamedSize(NamedSize.Caption, typeof(Label)) };
+                label.SetBinding(Label.TextProperty, paths[i]);
+                row.Children.Add(label, i, 0);
+            }
+            return row;
         }
 
         static object GetResource(string key)

@@ -8,19 +8,31 @@ using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+#if LEGACY
 using static TelneRex.Globals;
+#endif
 using static Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page;
 
 namespace TelneRex
 {
+#if LEGACY
     [XamlCompilation(XamlCompilationOptions.Compile)]
+#endif
     public partial class Search_Product : ContentPage
     {
+        Label L_Brand, L_Maincategory;
+        Button B_Scan, B_Check, B_1, B_2, B_3, B_4, B_5;
+        Entry E_Search;
+        ActivityIndicator activityIndicator;
+        CollectionView CV_Product;
+        RefreshView Ref_View;
+
         /// <summary>
         /// Indicator that the search handlers start and stop around each filter. The one placed in
         /// the layout is assigned separately in InitializeComponent.
         /// </summary>
         ActivityIndicator ActivityIndicator = new ActivityIndicator();
+#if LEGACY
         /// <summary>
         /// Navigation bar and back button are hidden, and on iOS the content is kept inside the
         /// safe area. InitializeComponent applies the same three settings again.
@@ -33,6 +45,7 @@ namespace TelneRex
             this.On<Xamarin.Forms.PlatformConfiguration.iOS>().SetUseSafeArea(true);
 
         }
+#endif
 
         /// <summary>
         /// Looks up an application resource by key and casts it to T. A missing key or a value of
@@ -93,6 +106,31 @@ namespace TelneRex
             };
             button.Clicked += LV_Sorting_Clicked;
             return button;
+        }
+
+        /// <summary>
+        /// One product row: five labels under the five sorting buttons, in the same column widths.
+        /// </summary>
+        object LoadDataTemplate()
+        {
+            var row = new Grid { RowSpacing = 1 };
+            row.RowDefinitions.Add(new RowDefinition { Height = AppResource<double>("TitleHeight") });
+            string[] paths = { "Prodname", "Main_Q", "All_Q", "Online_Q", "Location" };
+            double[] widths = { 4, 1, 1, 1, 3 };
+            for (int i = 0; i < paths.Length; i++)
+            {
+                row.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(widths[i], GridUnitType.Star) });
+                var label = new Label
+                {
+                    FontSize = 12,
+                    TextColor = Color.Black,
+                    HorizontalTextAlignment = TextAlignment.Center,
+                    VerticalTextAlignment = TextAlignment.Center
+                };
+                label.SetBinding(Label.TextProperty, paths[i], stringFormat: paths[i].EndsWith("_Q") ? "{0:N0}" : null);
+                row.Children.Add(label, i, 0);
+            }
+            return row;
         }
 
         /// <summary>
@@ -245,6 +283,7 @@ namespace TelneRex
             Content = root;
         }
 
+#if LEGACY
         /// <summary>
         /// Runs the search for the current text. When B_Scan.HasBorder is true the text came from
         /// the last scan; otherwise it was typed. The scan branch clears the flag first, so a
@@ -1439,5 +1478,6 @@ namespace TelneRex
                 }
             }
         }
+#endif
     }
 }

@@ -5,7 +5,9 @@ using Xamarin.Forms.Xaml;
 
 namespace TelneRex
 {
+#if LEGACY
     [XamlCompilation(XamlCompilationOptions.Compile)]
+#endif
     public partial class Search_Product : ContentPage
     {
         /// <summary>

@@ -1,4 +1,7 @@
 using System;
+using System.Collections.ObjectModel;
+using TelneRex.ModelCS;
+using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 
 namespace TelneRex
@@ -25,6 +28,36 @@ namespace TelneRex
         Label L_Shape;
         Label L_RackniL;
         Label L_RackniQ;
+
+        /// <summary>
+        /// Shows the first product of the list, in Search_Product's colour, with its shape photo.
+        /// </summary>
+        public Selected_Product(ObservableCollection<Model_Product> p_List)
+        {
+            InitializeComponent();
+            Resources["DynamicColor"] = (Color)Application.Current.Resources["ButColor1"];
+
+            Model_Product product = p_List[0];
+            L_Brand.Text = product.Brand;
+            L_Maincategory.Text = product.Maincategory;
+            L_Prodcode.Text = product.Prodcode;
+            L_Barcode.Text = product.Barcode;
+            L_Speccode.Text = product.Speccode;
+            L_Prodname.Text = product.Prodname;
+            L_Location.Text = product.Location;
+            L_AllQ.Text = product.All_Q.ToString("N0");
+            L_MainQ.Text = product.Main_Q.ToString("N0");
+            L_OnlineQ.Text = product.Online_Q.ToString("N0");
+            L_Shape.Text = product.Shape;
+            L_RackniL.Text = product.Rackni_L;
+            L_RackniQ.Text = product.Rackni_Q.ToString("N0");
+            Common_Datas.SetImageSource(I_Img, Common_Datas.ShapeURL + product.Shape + ".jpg");
+        }
+
+        private async void Tapped_Img(object sender, EventArgs e)
+        {
+            await Navigation.ShowPopupAsync(new Pop_ShowPhoto(I_Img.Source.ToString()));
+        }
 
         /// <summary>
         /// Hand-built layout reads PageMargin, InputHeight, PImageSize and TopColor1 from

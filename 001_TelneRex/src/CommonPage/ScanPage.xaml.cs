@@ -16,7 +16,7 @@ namespace TelneRex.CommonPage
             // The resource key is built from Selected_Num, so "ButColor" plus that number must
             // exist in the application resources or the cast fails.
             var t = "ButColor" + Common_Datas.Selected_Num.ToString();
-            Resources["DynamicColor"] = (Color)Application.Current.Resources[t];
+            Resources["DynamicColor"] = (Color)Xamarin.Forms.Application.Current.Resources[t];
             L_Id.Text = Common_Datas.Uid;
         }
 

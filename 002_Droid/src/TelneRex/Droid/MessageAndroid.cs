@@ -1,3 +1,4 @@
+[assembly: Xamarin.Forms.Dependency(typeof(TelneRex.Droid.MessageAndroid))]
 namespace TelneRex.Droid
 {
     public class MessageAndroid : IMessage

@@ -1,6 +1,8 @@
 using TelneRex.Services;
 using System;
 
+[assembly: Xamarin.Forms.Dependency(typeof(TelneRex.Droid.Services.AppLogger))]
+
 namespace TelneRex.Droid.Services
 {
     /// <summary>

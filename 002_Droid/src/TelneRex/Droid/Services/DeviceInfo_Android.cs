@@ -1,5 +1,7 @@
 using TelneRex.Services;
 
+[assembly: Xamarin.Forms.Dependency(typeof(TelneRex.Droid.Services.DeviceInfo_Android))]
+
 namespace TelneRex.Droid.Services
 {
     public class DeviceInfo_Android : IDeviceInfo
