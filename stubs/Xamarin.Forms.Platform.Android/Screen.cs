@@ -22,8 +22,7 @@ namespace Xamarin.Forms.Platform.Android
 
         public static Screen Current { get; internal set; }
         static readonly List<AlertArguments> Alerts = new List<AlertArguments>();
-        static readonly PropertyInfo PlatformEnabled = typeof(VisualElement).GetProperty("IsPlatformEnabled", BindingFlags.Instance | BindingFlags.NonPublic);
-        static readonly BindablePropertyKey IsFocusedKey = (BindablePropertyKey)typeof(VisualElement).GetField("IsFocusedPropertyKey", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+        static readonly BindablePropertyKey IsFocusedKey = VisualElement.IsFocusedPropertyKey;
         static bool listening;
 
         readonly AndroidDevice device;
@@ -58,7 +57,7 @@ namespace Xamarin.Forms.Platform.Android
                 var modal = app.MainPage.Navigation.ModalStack;
                 foreach (var page in new[] { app.MainPage }.Concat(app.MainPage.Navigation.NavigationStack).Concat(modal)
                              .Concat(modal.SelectMany(m => m.Navigation.NavigationStack)).ToList())
-                    if (!(bool)PlatformEnabled.GetValue(page)) PlatformEnabled.SetValue(page, true);
+                    page.IsPlatformEnabled = true;
                 var front = modal.LastOrDefault() ?? app.MainPage;
                 while (front is IPageContainer<Page> container && container.CurrentPage != null) front = container.CurrentPage;
                 if (front == Shown) return;
@@ -174,7 +173,7 @@ namespace Xamarin.Forms.Platform.Android
                     case Label label: result.Add((e, name, label.Text ?? label.FormattedText?.ToString() ?? "")); break;
                     case Button button: result.Add((e, name, button.Text)); break;
                     case Entry entry: result.Add((e, name, entry.Text ?? "")); break;
-                    case Image image: result.Add((e, name, image.Source?.ToString() ?? "")); break;
+                    case Image image: result.Add((e, name, (image.Source as UriImageSource)?.Uri?.ToString() ?? "")); break;
                     case CameraView camera: result.Add((e, name, camera.IsScanning ? "scanning" : "")); break;
                     case ItemsView _: case ListView _: result.Add((e, name, "")); break;
                 }
