@@ -49,11 +49,11 @@ namespace TelneRex
         static string Setting(string key, string fallback) => Environment.GetEnvironmentVariable(key) ?? fallback;
 
         public static string ShapeURL = Setting("ShapeURL", "http://localhost/shape/");
-        static readonly string DBIP = Setting("DBIP", "localhost");
-        static readonly string DBPort = Setting("DBPort", "3306");
-        static readonly string DBID = Setting("DBID", "telnerex");
-        static readonly string DBPassword = Setting("DBPassword", "telnerex");
-        static readonly string DBName = Setting("DBName", "telnerex");
+        static string DBIP = Setting("DBIP", "localhost");
+        static string DBPort = Setting("DBPort", "3306");
+        static string DBID = Setting("DBID", "telnerex");
+        static string DBPassword = Setting("DBPassword", "telnerex");
+        static string DBName = Setting("DBName", "telnerex");
         #endregion
 
         static MySqlConnection Connection(int seconds)

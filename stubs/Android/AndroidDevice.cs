@@ -35,7 +35,9 @@ namespace Android
         public Func<bool> ScreenWaits { get; set; } = () => false;
         /// <summary>Runs on the UI thread after each piece of work.</summary>
         public Action AfterWork { get; set; } = () => { };
-        internal List<string> MediaItems { get; } = new List<string>();
+        /// <summary>The MediaStore's Downloads items, kept in the device folder: an item's id is its line.</summary>
+        internal List<string> MediaItems { get; }
+        internal void SaveMediaItems() => File.WriteAllLines(Path.Combine(Folder, "media_store.txt"), MediaItems);
 
         readonly UiThread ui = new UiThread();
         readonly HashSet<string> granted = new HashSet<string>();
@@ -48,6 +50,8 @@ namespace Android
         {
             Folder = Path.GetFullPath(folder ?? System.Environment.GetEnvironmentVariable("DEVICE_FOLDER") ?? "device");
             Directory.CreateDirectory(Folder);
+            var media = Path.Combine(Folder, "media_store.txt");
+            MediaItems = File.Exists(media) ? File.ReadAllLines(media).ToList() : new List<string>();
             if (int.TryParse(System.Environment.GetEnvironmentVariable("DEVICE_SDK"), out var sdk)) SdkInt = sdk;
             Serial = System.Environment.GetEnvironmentVariable("DEVICE_SERIAL") ?? Serial;
             AndroidId = System.Environment.GetEnvironmentVariable("DEVICE_ANDROID_ID") ?? AndroidId;

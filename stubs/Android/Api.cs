@@ -209,6 +209,7 @@ namespace Android.Content
             if (Directory.Exists(downloads))
                 foreach (var file in Directory.GetFiles(downloads, "*", SearchOption.AllDirectories).Where(f => !Items.Contains(f)))
                     Items.Add(file);
+            AndroidDevice.Current.SaveMediaItems();
             // The selection is "column=? AND column=?", each ? bound in order.
             var wanted = selection.Split(new[] { " AND " }, StringSplitOptions.None).Select(s => s.Split('=')[0].Trim()).ToArray();
             var rows = Enumerable.Range(0, Items.Count).Select(Columns)
@@ -224,6 +225,7 @@ namespace Android.Content
             var path = Path.Combine(dir, values.Values["_display_name"]);
             System.IO.File.WriteAllBytes(path, new byte[0]);
             Items.Add(path);
+            AndroidDevice.Current.SaveMediaItems();
             return ContentUris.WithAppendedId(uri, Items.Count - 1);
         }
 
