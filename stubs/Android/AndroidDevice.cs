@@ -69,6 +69,10 @@ namespace Android
             var launcher = app.GetTypes().Single(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
             StartActivity(new Intent(Application.Context, launcher));
             RunUntilIdle();
+            // A NoHistory launcher (a splash) hands on to the next activity from a background task.
+            for (int i = 0; i < 500 && Activities.LastOrDefault()?.GetType() == launcher && launcher.GetCustomAttribute<ActivityAttribute>().NoHistory; i++)
+                Thread.Sleep(10);
+            RunUntilIdle();
         }
 
         public void StartActivity(Intent intent) => Post(() =>
@@ -217,6 +221,7 @@ namespace Android
             public override void Send(SendOrPostCallback d, object state)
             {
                 if (Thread.CurrentThread == thread) { d(state); return; }
+                if (queue.IsAddingCompleted) throw new ObjectDisposedException("device");
                 using (var done = new ManualResetEventSlim())
                 {
                     Post(s => { try { d(s); } finally { done.Set(); } }, state);

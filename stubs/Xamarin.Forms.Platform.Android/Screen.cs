@@ -167,7 +167,7 @@ namespace Xamarin.Forms.Platform.Android
                 if (e is Page || e is Popup || e is TemplatedView || e is Layout && e.GetType().Assembly != typeof(Element).Assembly)
                     foreach (var field in e.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
                         if (field.GetValue(e) is Element held && !names.ContainsKey(held)) names[held] = field.Name;
-                var name = !string.IsNullOrEmpty(e.StyleId) ? e.StyleId : names.TryGetValue(e, out var n) ? n : "";
+                var name = !string.IsNullOrEmpty(e.StyleId) ? e.StyleId : names.TryGetValue(e, out var n) ? n : TapHandler(e);
                 switch (e)
                 {
                     case Label label: result.Add((e, name, label.Text ?? label.FormattedText?.ToString() ?? "")); break;
@@ -178,9 +178,19 @@ namespace Xamarin.Forms.Platform.Android
                     case ItemsView _: case ListView _: result.Add((e, name, "")); break;
                 }
                 foreach (var child in ((IElementController)e).LogicalChildren.ToList()) Walk(child);
+                if (e is Popup popup && popup.Content != null) Walk(popup.Content);
             }
             if (root != null) Walk(root);
             return result;
+        }
+
+        /// <summary>An unnamed view that can be tapped goes by the name of its tap handler.</summary>
+        static string TapHandler(Element e)
+        {
+            var tap = (e as View)?.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
+            if (tap == null) return "";
+            var handlers = typeof(TapGestureRecognizer).GetField("Tapped", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(tap) as Delegate;
+            return handlers?.GetInvocationList().First().Method.Name ?? "";
         }
 
         /// <summary>A list's rows as its item template shows them (or the items' text without one).</summary>
