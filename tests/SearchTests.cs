@@ -27,8 +27,9 @@ namespace TelneRex.Tests
             Assert.Contains($"2) {brand} 티셔츠 | 30 | 35 | 5 | L-{brand}2", phone.Screen);
             Assert.Contains($"1) {brand} 티셔츠", phone.Do("tap 본사"));
             Assert.Contains($"1) {brand} O'Neil 운동화", phone.Do("tap 본사▼"));
-            phone.Run("type E_Search O'Neil 운동", "tap 검색");
+            phone.Run($"type E_Search {brand} O'Neil 운동", "tap 검색");
             Assert.Contains($"1) {brand} O'Neil 운동화", phone.Screen);
+            Assert.DoesNotContain("2) ", phone.Screen);
         }
 
         [Fact]

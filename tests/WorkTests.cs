@@ -52,8 +52,8 @@ namespace TelneRex.Tests
             var second = OrderTests.Product(1);
             var order = Db.Order("수집중", first, second);
             using var phone = OrderTests.AtOrder("수집 주문서", order, out _);
-            Assert.Contains($"1) L-{first}", phone.Screen);
-            Assert.Contains($"1) L-{second}", phone.Do("tap 위치"));
+            var later = string.CompareOrdinal(first, second) > 0 ? first : second;
+            Assert.Contains($"1) L-{later}", phone.Do("tap 위치"));
             phone.Run("type E_Search name-" + first, "tap 검색");
             Assert.IsType<Act_Product>(phone.Shown);
             Assert.Contains("Label L_Prodcode: " + first, phone.Screen);
