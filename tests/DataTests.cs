@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Reflection;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -142,19 +141,10 @@ namespace TelneRex.Tests
         public async Task An_unreachable_server_gives_null_and_minus_one()
         {
             using var phone = new Phone();
-            var port = typeof(Common_Datas).GetField("DBPort", BindingFlags.NonPublic | BindingFlags.Static);
-            var saved = port.GetValue(null);
-            port.SetValue(null, "1");
-            try
-            {
-                Assert.Null(await Common_Datas.ExeSQL("test", "SELECT 1", 1));
-                Assert.Equal(-1, await Common_Datas.ExeNonQuery("test", "SELECT 1", 1));
-                Assert.False(await Common_Datas.Network_Check(1));
-            }
-            finally
-            {
-                port.SetValue(null, saved);
-            }
+            using var offline = Db.Unreachable();
+            Assert.Null(await Common_Datas.ExeSQL("test", "SELECT 1", 1));
+            Assert.Equal(-1, await Common_Datas.ExeNonQuery("test", "SELECT 1", 1));
+            Assert.False(await Common_Datas.Network_Check(1));
         }
     }
 }

@@ -54,6 +54,17 @@ namespace TelneRex.Tests
         static readonly string Connection = $"server={Setting("DBIP", "localhost")};port={Setting("DBPort", "3306")};uid={Setting("DBID", "telnerex")};" +
                                             $"pwd={Setting("DBPassword", "telnerex")};database={Setting("DBName", "telnerex")};charset=utf8mb4";
 
+        /// <summary>Until disposed, the app's settings point at a port where no server answers.</summary>
+        public static IDisposable Unreachable() => new PortSwap();
+
+        sealed class PortSwap : IDisposable
+        {
+            static readonly System.Reflection.FieldInfo Port = typeof(Common_Datas).GetField("DBPort", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            readonly object saved = Port.GetValue(null);
+            public PortSwap() => Port.SetValue(null, "1");
+            public void Dispose() => Port.SetValue(null, saved);
+        }
+
         public static string NewId(string prefix) => prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
 
         public static object Scalar(string sql, params object[] values)

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Xunit;
 
 namespace TelneRex.Tests
@@ -100,24 +99,15 @@ namespace TelneRex.Tests
         [Fact]
         public void With_the_server_unreachable_the_error_page_asks_to_connect()
         {
-            var port = typeof(Common_Datas).GetField("DBPort", BindingFlags.NonPublic | BindingFlags.Static);
-            var saved = port.GetValue(null);
-            port.SetValue(null, "1");
-            try
-            {
-                using var phone = new Phone();
-                phone.Do("allow");
-                Assert.IsType<ErrorPage>(phone.Shown);
-                Assert.Contains("~ SQL 연결에 실패했습니다.", phone.Screen);
-                Assert.Contains("인터넷 연결을 찾을 수 없습니다.", phone.Screen);
-                phone.Do("tap B_BeforePage");
-                Assert.IsType<ErrorPage>(phone.Shown);
-                Assert.Contains("~ 인터넷을 연결하고 눌러주세요.", phone.Screen);
-            }
-            finally
-            {
-                port.SetValue(null, saved);
-            }
+            using var offline = Db.Unreachable();
+            using var phone = new Phone();
+            phone.Do("allow");
+            Assert.IsType<ErrorPage>(phone.Shown);
+            Assert.Contains("~ SQL 연결에 실패했습니다.", phone.Screen);
+            Assert.Contains("인터넷 연결을 찾을 수 없습니다.", phone.Screen);
+            phone.Do("tap B_BeforePage");
+            Assert.IsType<ErrorPage>(phone.Shown);
+            Assert.Contains("~ 인터넷을 연결하고 눌러주세요.", phone.Screen);
         }
 
         [Fact]

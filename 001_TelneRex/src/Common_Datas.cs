@@ -173,11 +173,15 @@ namespace TelneRex
             }
         }
 
+        /// <summary>
+        /// CALL JuNi_Cal(op, values...), the values bound and the unused arguments empty.
+        /// </summary>
         static void JuNi_Cal(string op, params object[] values)
         {
-            Execute("Common_Datas.JuNi_Cal " + op, "CALL `JuNi_Cal`(@p0, @p1, @p2, @p3, @p4, @p5, '', '', '', '')",
-                op, values.Length > 0 ? values[0] : "", values.Length > 1 ? values[1] : "", values.Length > 2 ? values[2] : "",
-                values.Length > 3 ? values[3] : "", values.Length > 4 ? values[4] : "");
+            var args = new object[6];
+            args[0] = op;
+            values.CopyTo(args, 1);
+            Execute("Common_Datas.JuNi_Cal " + op, "CALL `JuNi_Cal`(@p0, @p1, @p2, @p3, @p4, @p5, '', '', '', '')", args);
         }
 
         /// <summary>
