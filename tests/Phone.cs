@@ -18,6 +18,9 @@ namespace TelneRex.Tests
         public readonly AndroidDevice Device;
         public string Screen { get; private set; }
 
+        /// <summary>The version check also needs a store name to list.</summary>
+        static Phone() => Db.Scalar("INSERT IGNORE INTO stores VALUES ('test-store')");
+
         public Phone(int sdk = 33)
         {
             Device = new AndroidDevice(Folder) { SdkInt = sdk, Serial = "unknown", AndroidId = "test-device" };
