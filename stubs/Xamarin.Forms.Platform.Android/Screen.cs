@@ -2,7 +2,6 @@
 // as text and takes the person's commands. It sends Appearing/Disappearing when the page in front
 // changes and marks the shown pages platform-enabled, as the renderers do.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -22,7 +21,6 @@ namespace Xamarin.Forms.Platform.Android
 
         public static Screen Current { get; internal set; }
         static readonly List<AlertArguments> Alerts = new List<AlertArguments>();
-        static readonly BindablePropertyKey IsFocusedKey = VisualElement.IsFocusedPropertyKey;
         static bool listening;
 
         readonly AndroidDevice device;
@@ -96,9 +94,9 @@ namespace Xamarin.Forms.Platform.Android
                 case "type":
                     var split = rest.Split(new[] { ' ' }, 2);
                     var entry = (Entry)Find(split[0], e => e is Entry);
-                    entry.SetValueFromRenderer(IsFocusedKey, true);
+                    entry.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
                     entry.Text = split.Length > 1 ? split[1] : "";
-                    entry.SetValueFromRenderer(IsFocusedKey, false);
+                    entry.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
                     break;
                 case "enter": ((IEntryController)Find(rest, e => e is Entry)).SendCompleted(); break;
                 case "pick": Pick(rest); break;
