@@ -58,15 +58,21 @@ namespace TelneRex.Tests
             Assert.Contains($"Label L_Prodname: {brand} 티셔츠", phone.Screen);
             Assert.Contains("Label L_AllQ: 35", phone.Screen);
             Assert.Contains($"[popup Pop_ShowPhoto]\n  Image I_Img: http://localhost/shape/SH-{brand}2.jpg", phone.Do("tap I_Img").Replace("\r", ""));
+            Assert.DoesNotContain("[popup", phone.Do("back"));
+            phone.Do("back");
+            Assert.IsType<Search_Product>(phone.Shown);
+            Assert.Contains($"1) {brand} 티셔츠", phone.Screen);
+            phone.Do("show");
+            Assert.IsType<Search_Product>(phone.Shown);
         }
 
         [Fact]
         public void The_scan_page_switches_camera_and_goes_back_without_a_barcode()
         {
             using var phone = AtSearch(out _);
-            phone.Run("tap 스캔", "tap 카메라 전환", "tap 후레시");
+            phone.Run("tap 스캔", "tap 카메라 전환", "tap 후레시", "type ZoomSlider 0.8");
             var camera = ((CommonPage.ScanPage)phone.Shown).FindByName<BarcodeScanner.Mobile.CameraView>("Camera");
-            Assert.Equal((BarcodeScanner.Mobile.CameraFacing.Front, true), (camera.CameraFacing, camera.TorchOn));
+            Assert.Equal((BarcodeScanner.Mobile.CameraFacing.Front, true, 0.8f), (camera.CameraFacing, camera.TorchOn, camera.Zoom));
             phone.Do("tap Tapped_BackImg");
             Assert.IsType<Search_Product>(phone.Shown);
             Assert.Contains("(해당 데이터가 없습니다.)", phone.Screen);

@@ -35,6 +35,7 @@ namespace TelneRex
         public Selected_Product(ObservableCollection<Model_Product> p_List)
         {
             InitializeComponent();
+            Common_Datas.Selected_Barcode = string.Empty;
             Resources["DynamicColor"] = (Color)Application.Current.Resources["ButColor1"];
 
             Model_Product product = p_List[0];

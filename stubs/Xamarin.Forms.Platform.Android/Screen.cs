@@ -3,6 +3,7 @@
 // changes and marks the shown pages platform-enabled, as the renderers do.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text;
@@ -16,7 +17,7 @@ namespace Xamarin.Forms.Platform.Android
     public sealed class Screen
     {
         public const string Commands =
-            "tap <text|name> | type <name|placeholder> <text> | enter <name> | pick <row number|text> | " +
+            "tap <text|name> | type <name|placeholder> <text|slider value> | enter <name> | pick <row number|text> | " +
             "answer <button> | allow | deny | scan <barcode> | back | show | quit";
 
         public static Screen Current { get; internal set; }
@@ -93,9 +94,16 @@ namespace Xamarin.Forms.Platform.Android
                 case "tap": Tap(Find(rest, e => e is Button || e is Label || e is Image)); break;
                 case "type":
                     var split = rest.Split(new[] { ' ' }, 2);
-                    var entry = (Entry)Find(split[0], e => e is Entry);
+                    var typed = split.Length > 1 ? split[1] : "";
+                    var field = Find(split[0], e => e is Entry || e is Slider);
+                    if (field is Slider slider)
+                    {
+                        slider.Value = double.Parse(typed, CultureInfo.InvariantCulture);
+                        break;
+                    }
+                    var entry = (Entry)field;
                     entry.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
-                    entry.Text = split.Length > 1 ? split[1] : "";
+                    entry.Text = typed;
                     entry.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
                     break;
                 case "enter": ((IEntryController)Find(rest, e => e is Entry)).SendCompleted(); break;
@@ -141,7 +149,8 @@ namespace Xamarin.Forms.Platform.Android
             var list = Views(Top()).Select(v => v.element).FirstOrDefault(e => e is ItemsView || e is ListView)
                        ?? throw new InvalidOperationException("No list is shown.");
             var rows = Rows(list);
-            int index = int.TryParse(which, out var n) ? n - 1 : rows.FindIndex(r => r.text.Contains(which));
+            int index = int.TryParse(which, out var n) ? n - 1 : rows.FindIndex(r => r.text == which);
+            if (index < 0) index = rows.FindIndex(r => r.text.Contains(which));
             if (index < 0 || index >= rows.Count) throw new ArgumentException($"No row '{which}'.");
             if (list is SelectableItemsView items) items.SelectedItem = rows[index].item;
             else ((ListView)list).SelectedItem = rows[index].item;
@@ -172,7 +181,10 @@ namespace Xamarin.Forms.Platform.Android
                     case Button button: result.Add((e, name, button.Text)); break;
                     case Entry entry: result.Add((e, name, entry.Text ?? "")); break;
                     case Image image: result.Add((e, name, (image.Source as UriImageSource)?.Uri?.ToString() ?? "")); break;
-                    case CameraView camera: result.Add((e, name, camera.IsScanning ? "scanning" : "")); break;
+                    case Slider slider: result.Add((e, name, slider.Value.ToString(CultureInfo.InvariantCulture))); break;
+                    case CameraView camera:
+                        result.Add((e, name, $"{(camera.IsScanning ? "scanning, " : "")}torch {(camera.TorchOn ? "on" : "off")}, {camera.CameraFacing}, zoom {camera.Zoom.ToString(CultureInfo.InvariantCulture)}"));
+                        break;
                     case ItemsView _: case ListView _: result.Add((e, name, "")); break;
                 }
                 foreach (var child in ((IElementController)e).LogicalChildren.ToList()) Walk(child);
