@@ -2,10 +2,13 @@
 // as text and takes the person's commands. It sends Appearing/Disappearing when the page in front
 // changes and marks the shown pages platform-enabled, as the renderers do.
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text;
 using Android;
 using BarcodeScanner.Mobile;
@@ -203,10 +206,23 @@ namespace Xamarin.Forms.Platform.Android
             return handlers?.GetInvocationList().First().Method.Name ?? "";
         }
 
+        /// <summary>What each CollectionView was given and the items that a source raising no
+        /// CollectionChanged held then: Android's renderer copies such a source when it is set.</summary>
+        static readonly ConditionalWeakTable<ItemsView, Tuple<IEnumerable, List<object>>> Copies = new ConditionalWeakTable<ItemsView, Tuple<IEnumerable, List<object>>>();
+
         /// <summary>A list's rows as its item template shows them (or the items' text without one).</summary>
         static List<(object item, string text)> Rows(Element list)
         {
             var source = (list as ItemsView)?.ItemsSource ?? (list as ListView)?.ItemsSource;
+            if (list is ItemsView itemsView && source != null && !(source is INotifyCollectionChanged))
+            {
+                if (!Copies.TryGetValue(itemsView, out var copy) || copy.Item1 != source)
+                {
+                    Copies.Remove(itemsView);
+                    Copies.Add(itemsView, copy = Tuple.Create(source, source.Cast<object>().ToList()));
+                }
+                source = copy.Item2;
+            }
             var template = (list as ItemsView)?.ItemTemplate ?? (list as ListView)?.ItemTemplate;
             var rows = new List<(object, string)>();
             foreach (var item in source ?? new object[0])
