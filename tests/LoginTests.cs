@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Linq;
 using Xunit;
 
 namespace TelneRex.Tests
@@ -7,6 +9,7 @@ namespace TelneRex.Tests
     public class LoginTests
     {
         static Phone AtLogin() => new Phone().Run("allow");
+        static string Stored(string file) => File.ReadAllText(Path.Combine(Phone.Folder, "shared_prefs", file + ".xml"));
 
         [Fact]
         public void A_wrong_password_is_refused_and_logged()
@@ -31,12 +34,15 @@ namespace TelneRex.Tests
                 phone.Run("type E_Upw 2468", "tap 비밀번호 바꾸기");
                 Assert.IsType<MainPage>(phone.Shown);
                 Assert.Equal("2468FALSE", Db.Scalar("SELECT CONCAT(pw, check_pw) FROM users WHERE user = @p0", user));
+                Assert.DoesNotContain("LoginPW", Stored("xamarin.essentials"));
             }
             using (var again = AtLogin())
             {
                 Assert.Contains($"Entry Uid: {user}", again.Screen);
                 again.Run("type Upw 2468", "tap 로그인");
                 Assert.IsType<MainPage>(again.Shown);
+                Assert.DoesNotContain("LoginPW", Stored("xamarin.essentials"));
+                Assert.Contains("LoginPW", Stored("xamarin.essentials.secure"));
             }
         }
 
@@ -66,6 +72,7 @@ namespace TelneRex.Tests
             phone.Do("answer 확인");
             Assert.IsType<LoginPage>(phone.Shown);
             Assert.Equal(1L, Db.Scalar("SELECT COUNT(*) FROM app_log WHERE uid = @p0 AND message = '로그아웃'", user));
+            Assert.Equal(LoginPage.G_Snames.Distinct(), LoginPage.G_Snames);
         }
     }
 }

@@ -80,6 +80,9 @@ namespace TelneRex.Tests
             using var phone = AtOrder("포장 주문서", order, out _);
             Assert.IsType<List_Orders>(phone.Shown);
             Assert.Contains("~ 포장 진행은 Excel을 사용해 주세요.", phone.Screen);
+            phone.Run("type E_Search " + Db.Order("포장대기", Product(1)), "tap 검색", "pick 1");
+            Assert.Contains("~ 포장 진행은 Excel을 사용해 주세요.", phone.Screen);
+            Assert.Contains("1) 포장대기 | ", phone.Screen);
         }
 
         [Fact]
@@ -98,6 +101,9 @@ namespace TelneRex.Tests
             Assert.DoesNotContain("3) ", phone.Screen);
             Assert.Contains($"1) 수집중 | {store} | {second}", phone.Do("tap 제품"));
             Assert.Contains($"1) 시작전 | {store} | {first}", phone.Do("tap 제품▼"));
+            phone.Run("type E_Search none-" + store, "tap 검색");
+            Assert.Contains("~ 검색된 데이터가 없습니다.", phone.Screen);
+            Assert.DoesNotContain("1) ", phone.Screen);
         }
     }
 }

@@ -9,7 +9,7 @@ namespace TelneRex.Tests
     {
         static Phone AtSearch(out string brand)
         {
-            brand = Db.NewId("b");
+            brand = Db.NewId("B");
             Db.Product(brand + "1", brand, brand + " 신발", brand + " O'Neil 운동화", 10, 2);
             Db.Product(brand + "2", brand, brand + " 의류", brand + " 티셔츠", 30, 5);
             var phone = Phone.LoggedIn(out _);

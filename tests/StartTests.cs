@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -110,6 +111,30 @@ namespace TelneRex.Tests
             Assert.Contains("~ 인터넷을 연결하고 눌러주세요.", phone.Screen);
         }
 
+        /// <summary>The README's start in a process of its own, fed the commands with its input kept
+        /// open: whether the app then ends it.</summary>
+        static bool EndsItself(params string[] commands)
+        {
+            var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "TelneRex.Start.dll"))
+                { RedirectStandardInput = true, RedirectStandardOutput = true };
+            start.Environment["DEVICE_FOLDER"] = Phone.Folder;
+            using var app = Process.Start(start);
+            app.BeginOutputReadLine();
+            foreach (var command in commands) app.StandardInput.WriteLine(command);
+            if (app.WaitForExit(30000)) return true;
+            app.Kill();
+            return false;
+        }
+
+        [Fact]
+        public void Exit_ends_the_app_from_the_permission_page_the_login_and_the_menu()
+        {
+            var user = Db.User("1234");
+            Assert.True(EndsItself("deny", "answer 확인", "tap btnExit"));
+            Assert.True(EndsItself("allow", "back", "answer 확인"));
+            Assert.True(EndsItself("allow", $"type Uid {user}", "type Upw 1234", "tap 로그인", "back", "answer 확인"));
+        }
+
         [Fact]
         public void SetDevMode_reads_the_account_row()
         {
@@ -120,6 +145,11 @@ namespace TelneRex.Tests
 
             App.setDevMode("localhost", "3306", "telnerex", "telnerex", "telnerex", -1);
             Assert.Equal(("", 0), (App.Login_User_Info.USERNAME, App.Login_User_Info.IDX));
+
+            long Connections() => Convert.ToInt64(Db.Scalar("SELECT COUNT(*) FROM information_schema.PROCESSLIST WHERE USER = 'telnerex'"));
+            var open = Connections();
+            for (int i = 0; i < 3; i++) App.setDevMode("localhost", "3306", "telnerex", "telnerex", "telnerex", idx);
+            Assert.True(Connections() <= open + 1);
         }
     }
 }

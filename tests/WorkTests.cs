@@ -100,5 +100,17 @@ namespace TelneRex.Tests
             phone.Do("answer 네! 알겠어요.");
             Assert.Equal(1, Convert.ToInt32(Item(order, p, "picked")));
         }
+
+        [Fact]
+        public void Done_on_a_finished_item_records_a_packed_quantity()
+        {
+            var p = OrderTests.Product(3);
+            var order = Db.Order("시작전", p);
+            Db.Scalar("UPDATE order_items SET strgb = '완료' WHERE order_code = @p0", order);
+            using var phone = OrderTests.AtOrder("수집 주문서", order, out _);
+            phone.Run("answer 시작없이 진행", "type E_Search name-" + p, "tap 검색", "type E_Bulk 1", "tap 완료");
+            Assert.Contains("~ 1 입력", phone.Screen);
+            Assert.Equal((1, 0, "완료"), (Convert.ToInt32(Item(order, p, "packed")), Convert.ToInt32(Item(order, p, "picked")), Item(order, p, "strgb")));
+        }
     }
 }

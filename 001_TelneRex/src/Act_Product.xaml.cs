@@ -236,7 +236,7 @@ namespace TelneRex
                 {
                     state = "1";
                 }
-                else if (stateText.Contains("포장"))
+                else if (stateText.Contains("포장") || stateText.Equals("완료"))
                 {
                     state = "3";
                 }

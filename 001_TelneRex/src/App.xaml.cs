@@ -62,7 +62,8 @@ namespace TelneRex
             // Values are joined into the string as they are, so a ';' inside any of them would
             // split off an extra connection option.
             string connStrBuilder = @"server=" + Config_DBIP + ";port=" + Config_DBPort + ";uid=" + Config_DBID + ";pwd=" + Config_DBPassword + ";database=" + Config_DBName + ";charset = utf8; ";
-            MySqlConnection connection = new MySqlConnection(connStrBuilder);
+            // Disposed on return or throw, which also closes the reader and frees the pooled connection.
+            using MySqlConnection connection = new MySqlConnection(connStrBuilder);
 
             string strMem = "SELECT * FROM BA_useraccess WHERE IDX=@IDX";
             MySqlCommand cmdMem = new MySqlCommand(strMem, connection);

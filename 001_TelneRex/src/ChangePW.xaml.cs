@@ -47,7 +47,7 @@ namespace TelneRex
                 // 로그인 성공
 
                 Preferences.Set("LoginID", Common_Datas.Uid);
-                Preferences.Set("LoginPW", E_Upw.Text);
+                await SecureStorage.SetAsync("LoginPW", E_Upw.Text);
 
                 LogActivity.Insert_Log(MethodBase.GetCurrentMethod().DeclaringType.FullName + "." + MethodBase.GetCurrentMethod().Name, "로그인 성공 - 초기 비밀번호 변경", Common_Datas.Uid, Common_Datas.Udept);
                 Application.Current.MainPage = new NavigationPage(new MainPage());

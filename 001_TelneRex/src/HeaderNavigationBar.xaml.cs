@@ -48,7 +48,7 @@ namespace TelneRex
             bool answer = await Application.Current.MainPage.DisplayAlert(Common_Datas.GetAppName, "프로그램을 종료합니다.", "확인", "취소");
             if (answer == true)
             {
-                System.Diagnostics.Process.GetCurrentProcess().CloseMainWindow();
+                System.Diagnostics.Process.GetCurrentProcess().Kill();
             }
         }
     }

@@ -269,6 +269,7 @@ namespace TelneRex
                 if(method.work_view == "Y" || method.work_view == "A" || method.work_view == "B")
                 {
                     method.ToastMessage(method.Language == "KR" ? "물류 처리중.." : "Logistics Processing..", ToastDuration.Long);
+                    Work_View(method.work_view);
                     return;
                 }
                 // The code list must be awaited before Work_View so the search button colour is

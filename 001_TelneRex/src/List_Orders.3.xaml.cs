@@ -70,7 +70,9 @@ namespace TelneRex
 
                     case "포장대기":
                         // Only the picking team (Selected_Num 2) may take a waiting-for-packing
-                        // order back to picked; other teams go on with status 0.
+                        // order back to picked; other teams go on with status 0 and the order
+                        // keeps its label.
+                        str_Status = "포장대기";
                         if (Common_Datas.Selected_Num.Equals(2))
                         {
                             //포장대기는 포장팀으로 넘어갔으니 수집내역 확인을 위해서 수집완료로 되돌려 준다..

@@ -118,6 +118,7 @@ namespace TelneRex
             if (v_reader == null) 
             {
                 DependencyService.Get<IMessage>().ShortAlert("SQL 연결에 실패했습니다.");
+                activityIndicator.IsRunning = false;
                 return;
             }
             // 데이터가 0이상 있을 때
@@ -163,6 +164,8 @@ namespace TelneRex
             }
             else 
             {
+                // A sorted view holds its own copy of the rows, so the emptied list is set again.
+                CV_OrderList.ItemsSource = Common_Datas.M_CommonList;
                 DependencyService.Get<IMessage>().ShortAlert("검색된 데이터가 없습니다.");
                 await Task.Delay(Common_Datas.Delay_1sec);
             }

@@ -145,7 +145,7 @@ namespace TelneRex
                 else
                 {
                     Preferences.Set("LoginID", Common_Datas.Uid);
-                    Preferences.Set("LoginPW", Common_Datas.Upw);
+                    await SecureStorage.SetAsync("LoginPW", Common_Datas.Upw);
                     LogActivity.Insert_Log(MethodBase.GetCurrentMethod().DeclaringType.FullName, "로그인 성공", Common_Datas.Uid, Common_Datas.Udept);
                     Application.Current.MainPage = new NavigationPage(new MainPage());
                 }
@@ -203,6 +203,7 @@ namespace TelneRex
                 return false;
             }
 
+            G_Snames.Clear();
             G_Snames.Add("본사_main");
             if (reader.HasRows)
             {
@@ -227,7 +228,7 @@ namespace TelneRex
         {
             if (await DisplayAlert(Common_Datas.GetAppName, "프로그램을 종료합니다.", "확인", "취소"))
             {
-                System.Diagnostics.Process.GetCurrentProcess().CloseMainWindow();
+                System.Diagnostics.Process.GetCurrentProcess().Kill();
             }
 
         }

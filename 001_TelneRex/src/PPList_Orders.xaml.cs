@@ -99,10 +99,10 @@ namespace TelneRex
             P_sql = "CALL `JuNi_Cal`('3', '" + SqlEscape(P_Str1) + "', '" + SqlEscape(sStr1) + "', '" + SqlEscape(sStr2) + "', '" + sStr10 + "', '" + strF + "', '', '', '', '')";
             Common_Datas.M_CommonList.Clear();
             DataTableReader dr = await Common_Datas.ExeSQL(curpage, P_sql, 3);
-            // On a connection failure the method returns with the busy indicator still running.
             if (dr == null)
             {
                 DependencyService.Get<IMessage>().ShortAlert("SQL 연결에 실패했습니다.");
+                activityIndicator.IsRunning = false;
                 return;
             }
             if (dr.HasRows)

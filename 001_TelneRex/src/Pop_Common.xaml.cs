@@ -34,10 +34,9 @@ namespace TelneRex
 
 					if (!string.IsNullOrEmpty(Common_Datas.Pop_Str))
 					{
-						// Keeps entries whose lowercased text contains Pop_Str. Pop_Str itself is
-						// not lowercased. This runs on each pass, so later entries are filtered
-						// too.
-						pop_list = new HashSet<string>(pop_list.Where(x => x.ToLower().Contains(Common_Datas.Pop_Str))).ToList();
+						// Keeps entries whose text contains Pop_Str, ignoring case. This runs on
+						// each pass, so later entries are filtered too.
+						pop_list = new HashSet<string>(pop_list.Where(x => x.ToLower().Contains(Common_Datas.Pop_Str.ToLower()))).ToList();
 					}
 				}
 				else
@@ -77,8 +76,9 @@ namespace TelneRex
 						break;
 				}
 
-				// Stores the pick so the next "maincategory" popup is narrowed by it.
-				Common_Datas.Pop_Str = e.SelectedItem.ToString();
+				// Stores a "maincategory" pick so the next "maincategory" popup is narrowed by it; a WH or
+				// GB pick is no category and clears the narrowing.
+				Common_Datas.Pop_Str = l_List == "maincategory" ? e.SelectedItem.ToString() : string.Empty;
 			}
 			else
 			{

@@ -40,9 +40,9 @@ namespace TelneRex
 
 					if (!string.IsNullOrEmpty(Common_Datas.Search_Brand))
 					{
-						// Keeps Str1 values whose lowercased text contains Search_Brand, so with
+						// Keeps Str1 values whose text contains Search_Brand, ignoring case, so with
 						// no brand chosen every value is listed.
-						pop_list = new HashSet<string>(pop_list.Where(x => x.ToLower().Contains(Common_Datas.Search_Brand))).ToList();
+						pop_list = new HashSet<string>(pop_list.Where(x => x.ToLower().Contains(Common_Datas.Search_Brand.ToLower()))).ToList();
 					}
 				}
 			}

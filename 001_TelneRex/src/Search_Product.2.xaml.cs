@@ -28,10 +28,10 @@ namespace TelneRex
         RefreshView Ref_View;
 
         /// <summary>
-        /// Indicator that the search handlers start and stop around each filter. The one placed in
-        /// the layout is assigned separately in InitializeComponent.
+        /// Indicator that the search handlers start and stop around each filter: the one that
+        /// InitializeComponent places in the layout.
         /// </summary>
-        ActivityIndicator ActivityIndicator = new ActivityIndicator();
+        ActivityIndicator ActivityIndicator => activityIndicator;
 #if LEGACY
         /// <summary>
         /// Navigation bar and back button are hidden, and on iOS the content is kept inside the
@@ -1161,7 +1161,7 @@ namespace TelneRex
         /// Asks for camera permission, opens the scanner and writes the scanned text into the
         /// entry. It sets B_Scan.HasBorder so the next search treats the text as a scan.
         /// </summary>
-        async void getBarcode()
+        async Task getBarcode()
         {
 
             var permissionStatus = await DependencyService.Get<IPermissions>().CameraPermission();
@@ -1202,17 +1202,15 @@ namespace TelneRex
         }
 
         /// <summary>
-        /// Starts the scan. getBarcode is async void and is not awaited, so the flag check below
-        /// runs while the scanner may still be open. The search therefore runs here only if a flag
-        /// from an earlier scan is still set.
+        /// Starts the scan and waits for it, so the flag check below sees the scanned text. A
+        /// cancelled scan leaves the flag and the text of an earlier scan as they were.
         /// </summary>
-        private void B_Scan_Clicked(object sender, EventArgs e)
+        private async void B_Scan_Clicked(object sender, EventArgs e)
         {
-            // Only exceptions thrown synchronously before getBarcode's first await reach this
-            // catch. Later failures inside getBarcode are not caught here.
+            // Failures inside getBarcode reach this catch, since the scan is awaited.
             try
             {
-                getBarcode();
+                await getBarcode();
 
                 if (B_Scan.HasBorder == true)
                 {
@@ -1315,8 +1313,8 @@ namespace TelneRex
         /// </summary>
         private void CV_Product_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            // Expects at least one selected item. CurrentSelection is empty when the selection is
-            // cleared, and then index 0 throws.
+            // CurrentSelection is empty when the selection is cleared; there is nothing to open then.
+            if (e.CurrentSelection.Count == 0) return;
             Product_List_Class c = e.CurrentSelection[0] as Product_List_Class;
 
             curr_select_item_brcode = c.PD_BARCODE;

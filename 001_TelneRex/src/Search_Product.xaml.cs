@@ -87,7 +87,7 @@ namespace TelneRex
             {
                 while (dr.Read())
                 {
-                    M_ProductList.Add(new Model_Product(dr["prodcode"]?.ToString() ?? "", dr["brand"]?.ToString() ?? "", dr["maincategory"]?.ToString() ?? "", dr["prodname"]?.ToString() ?? "", dr["barcode"]?.ToString() ?? "", dr["speccode"]?.ToString() ?? "", dr["shape"]?.ToString() ?? "", dr["companyname"]?.ToString() ?? "", int.Parse(dr["total_q"]?.ToString() ?? "0"), int.Parse(dr["main_q"]?.ToString() ?? "0"), int.Parse(dr["online_q"]?.ToString() ?? "0"), dr["location"]?.ToString() ?? "NULL", dr["rackni_loc"]?.ToString() ?? "NULL", int.Parse(dr["rackni_q"]?.ToString() ?? "0")));
+                    M_ProductList.Add(new Model_Product(dr["prodcode"]?.ToString() ?? "", dr["brand"]?.ToString() ?? "", dr["maincategory"]?.ToString() ?? "", dr["prodname"]?.ToString() ?? "", dr["barcode"]?.ToString() ?? "", dr["speccode"]?.ToString() ?? "", dr["shape"]?.ToString() ?? "", dr["companyname"]?.ToString() ?? "", (int.TryParse(dr["total_q"]?.ToString(), out int total_q) ? total_q : 0), (int.TryParse(dr["main_q"]?.ToString(), out int main_q) ? main_q : 0), (int.TryParse(dr["online_q"]?.ToString(), out int online_q) ? online_q : 0), dr["location"]?.ToString() ?? "NULL", dr["rackni_loc"]?.ToString() ?? "NULL", (int.TryParse(dr["rackni_q"]?.ToString(), out int rackni_q) ? rackni_q : 0)));
                 }
 
                 CV_Product.ItemsSource = M_ProductList;
@@ -310,7 +310,9 @@ namespace TelneRex
                 Common_Datas.Selected_Prodcode = string.Empty;
                 await Get_Product();
 
-                if (M_ProductList.Count == 1)
+                // Only a scanned barcode opens its one product; a search text kept from the
+                // product page just lists again.
+                if (M_ProductList.Count == 1 && !string.IsNullOrEmpty(Common_Datas.Selected_Barcode))
                 {
                     var ProductItem = new ObservableCollection<Model_Product> { M_ProductList[0] };
                     await Navigation.PushAsync(new Selected_Product(ProductItem));

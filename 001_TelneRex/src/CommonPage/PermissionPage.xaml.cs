@@ -195,7 +195,7 @@ namespace TelneRex.CommonPage
 
         private void BtnExit_Clicked(object sender, EventArgs e)
         {
-            Process.GetCurrentProcess().CloseMainWindow();
+            Process.GetCurrentProcess().Kill();
         }
     }
 }
