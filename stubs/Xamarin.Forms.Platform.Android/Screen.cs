@@ -217,10 +217,7 @@ namespace Xamarin.Forms.Platform.Android
             if (list is ItemsView itemsView && source != null && !(source is INotifyCollectionChanged))
             {
                 if (!Copies.TryGetValue(itemsView, out var copy) || copy.Item1 != source)
-                {
-                    Copies.Remove(itemsView);
-                    Copies.Add(itemsView, copy = Tuple.Create(source, source.Cast<object>().ToList()));
-                }
+                    Copies.AddOrUpdate(itemsView, copy = Tuple.Create(source, source.Cast<object>().ToList()));
                 source = copy.Item2;
             }
             var template = (list as ItemsView)?.ItemTemplate ?? (list as ListView)?.ItemTemplate;
